@@ -1,0 +1,18 @@
+namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon.Messages.Receive.Extentions
+{
+    public static class LprReceiveMessageExtentions
+    {
+        public static TMessage FindMessageOfType<TMessage>(this LprReceiveMessage[] messages) where TMessage : LprReceiveMessage
+        {
+            foreach (var message in messages)
+            {
+                if (message is TMessage typeMessage)
+                {
+                    return typeMessage;
+                }
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace QuaveRen.Client.Core.Protocols.QuaveRenRest.Models
+{
+    public class EmptyClientMessage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaveRen.Client.Core.Runtime.Exceptions
+{
+    public class QuaveRenClientEndOfBinaryStreamException : QuaveRenClientRuntimeException
+    {
+        public QuaveRenClientEndOfBinaryStreamException(string message) : base(message)
+        {
+        }
+    }
+}
