@@ -62,8 +62,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                 var builder = new Builder();
                 builder.Queue(uri.Segments.LastOrDefault());
                 builder.Hostname(uri.Host);
-                // Protocol is not passed to the builder, so the printer keeps the builder's LPR
-                // default whatever the scheme.
+                builder.Protocol(protocol);
                 builder.Port(uri.IsDefaultPort ? protocol.DefaultPort : uri.Port);
                 return builder.Build();
             }

@@ -1,0 +1,8 @@
+namespace QuaveRen.Client.Core.Configuration.Models
+{
+    public enum LoginMode
+    {
+        UsernameAndPassword,
+        KeyNumber
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaveRen.Client.Core.Exceptions
+{
+    public class QuaveRenClientAuthenticationException : QuaveRenClientException
+    {
+        public QuaveRenClientAuthenticationException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaveRen.Client.Core.Protocols.InternetPrintingProtocol
+{
+    public enum IppClientResult
+    {
+        IppSuccess,
+        IppAuthenticationRequired,
+        IppError
+    }
+}
