@@ -45,6 +45,8 @@ namespace QuaveRen.Client.Tests
   ""LprServerConfig"": { ""Port"": 16515 },
   ""Printers"": " + printers + @"
 }");
+            // Each start opens a new LPR server; the one before is closed so the ports stay free.
+            App.Current.LprServer?.Stop();
             App.Current.Start(new FallbackAuthorizer());
             return App.Current;
         }
