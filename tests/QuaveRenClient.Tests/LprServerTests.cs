@@ -40,7 +40,7 @@ namespace QuaveRen.Client.Tests
             // The data holds an LF and a NUL, which must not end it early.
             var data = Bytes("%!PS\n\0line {braces}\nend");
 
-            var answer = TestEnvironment.SendLpr(Job(jobName, data, dataFirst));
+            var answer = TestEnvironment.SendLpr(app.LprServer.LocalLprPort, Job(jobName, data, dataFirst));
 
             Assert.Equal(new byte[5], answer);
             var job = app.PrintJobStorage.GetAllJobs(PrintJob.States.Added).Single(j => j.JobName == jobName);
@@ -57,7 +57,7 @@ namespace QuaveRen.Client.Tests
             var app = TestEnvironment.StartApp();
             var parts = Job("aborted", Bytes("data"), false).Take(3).Append(Bytes("\x01\n")).ToArray();
 
-            var answer = TestEnvironment.SendLpr(parts);
+            var answer = TestEnvironment.SendLpr(app.LprServer.LocalLprPort, parts);
 
             Assert.Equal(new byte[4], answer);
             Assert.DoesNotContain(app.PrintJobStorage.GetAllJobs(PrintJob.States.Added), j => j.JobName == "aborted");
@@ -73,7 +73,7 @@ namespace QuaveRen.Client.Tests
             var app = TestEnvironment.StartApp();
             var added = app.PrintJobStorage.GetAllJobs(PrintJob.States.Added).Count;
 
-            var answer = TestEnvironment.SendLpr(Bytes("\x02QuaveRen\n"), Bytes(subcommand));
+            var answer = TestEnvironment.SendLpr(app.LprServer.LocalLprPort, Bytes("\x02QuaveRen\n"), Bytes(subcommand));
 
             Assert.Equal(new byte[1], answer);
             Assert.Equal(added, app.PrintJobStorage.GetAllJobs(PrintJob.States.Added).Count);
@@ -85,7 +85,7 @@ namespace QuaveRen.Client.Tests
             var app = TestEnvironment.StartApp();
             var initiated = app.PrintJobStorage.GetAllJobs(PrintJob.States.Initiated).Count;
 
-            var answer = TestEnvironment.SendLpr(Bytes("\x09QuaveRen\n"));
+            var answer = TestEnvironment.SendLpr(app.LprServer.LocalLprPort, Bytes("\x09QuaveRen\n"));
 
             Assert.Empty(answer);
             Assert.Equal(initiated, app.PrintJobStorage.GetAllJobs(PrintJob.States.Initiated).Count);

@@ -71,7 +71,7 @@ namespace QuaveRen.Client.Tests
 
         private PrintJob PrintLocally(string jobName, string data)
         {
-            TestEnvironment.SendLpr(LprServerTests.Job(jobName, Encoding.UTF8.GetBytes(data), false));
+            TestEnvironment.SendLpr(_app.LprServer.LocalLprPort, LprServerTests.Job(jobName, Encoding.UTF8.GetBytes(data), false));
             return _app.PrintJobStorage.GetAllJobs(PrintJob.States.Added).Single(j => j.JobName == jobName);
         }
 

@@ -35,28 +35,33 @@ namespace QuaveRen.Client.Tests
         /// </summary>
         public static App StartApp(int serverPort = 9, string loginMode = "KeyNumber", string printers = "[]")
         {
-            File.WriteAllText(Path.Combine(WorkingDirectory, "config.json"), @"{
-  ""ServerIppUri"": ""http://127.0.0.1:" + serverPort + @""",
-  ""ServerClientUri"": ""http://127.0.0.1:" + serverPort + @"/api/client"",
-  ""ProfileName"": ""default"",
-  ""LoginMode"": """ + loginMode + @""",
-  ""CardNumberMode"": ""SingleTemporary"",
-  ""LoginTokenStorageMode"": ""Memory"",
-  ""LprServerConfig"": { ""Port"": 16515 },
-  ""Printers"": " + printers + @"
-}");
+            WriteConfig(WorkingDirectory, serverPort, 16515, loginMode, printers);
             // Each start opens a new LPR server; the one before is closed so the ports stay free.
             App.Current.LprServer?.Stop();
             App.Current.Start(new FallbackAuthorizer());
             return App.Current;
         }
 
-        /// <summary>
-        /// Sends the bytes to the app's LPR server and returns what it answered until it closed.
-        /// </summary>
-        public static byte[] SendLpr(params byte[][] parts)
+        public static void WriteConfig(string directory, int serverPort, int lprPort, string loginMode = "KeyNumber", string printers = "[]")
         {
-            using (var client = new TcpClient("127.0.0.1", App.Current.LprServer.LocalLprPort))
+            File.WriteAllText(Path.Combine(directory, "config.json"), @"{
+  ""ServerIppUri"": ""http://127.0.0.1:" + serverPort + @""",
+  ""ServerClientUri"": ""http://127.0.0.1:" + serverPort + @"/api/client"",
+  ""ProfileName"": ""default"",
+  ""LoginMode"": """ + loginMode + @""",
+  ""CardNumberMode"": ""SingleTemporary"",
+  ""LoginTokenStorageMode"": ""Memory"",
+  ""LprServerConfig"": { ""Port"": " + lprPort + @" },
+  ""Printers"": " + printers + @"
+}");
+        }
+
+        /// <summary>
+        /// Sends the bytes to an LPR server and returns what it answered until it closed.
+        /// </summary>
+        public static byte[] SendLpr(int port, params byte[][] parts)
+        {
+            using (var client = new TcpClient("127.0.0.1", port))
             using (var stream = client.GetStream())
             using (var answer = new MemoryStream())
             {
