@@ -1,7 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Text;
 using QuaveRen.Client.Core;
 using QuaveRen.Client.Core.Data.Models;
+using QuaveRen.Client.Core.Runtime;
 using Xunit;
 
 namespace QuaveRen.Client.Tests
@@ -62,6 +66,22 @@ namespace QuaveRen.Client.Tests
             Assert.Equal(new byte[4], answer);
             Assert.DoesNotContain(app.PrintJobStorage.GetAllJobs(PrintJob.States.Added), j => j.JobName == "aborted");
             Assert.DoesNotContain(app.PrintJobStorage.GetAllJobs(PrintJob.States.Initiated), j => j.JobName == "aborted");
+        }
+
+        [Fact]
+        public void ConnectionIsLoggedToAFileWhenEnabled()
+        {
+            var app = TestEnvironment.StartApp(lprLogging: true);
+
+            TestEnvironment.SendLpr(app.LprServer.LocalLprPort, Job("logged job", Bytes("data"), false));
+
+            // The server closes its log after the last answer, so the file may come a moment later.
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!AppFolders.AppLogs.GetFiles("lpr-*.log").Any(f => File.ReadAllText(f.FullName).Contains("Jlogged job")))
+            {
+                Assert.True(DateTime.UtcNow < deadline, "no LPR log with the control file");
+                Thread.Sleep(100);
+            }
         }
 
         [Theory]

@@ -143,6 +143,14 @@ namespace QuaveRen.Client.Tests
         }
 
         [Fact]
+        public void PersistentTokenOutlivesARestart()
+        {
+            TestEnvironment.StartApp(_settings.Port, tokenStorage: "Persistent").AuthenticateViaIpp("alice", "secret");
+
+            Assert.Equal("alice", TestEnvironment.StartApp(_settings.Port, tokenStorage: "Persistent").GetCachedIppLoginData().Login);
+        }
+
+        [Fact]
         public async Task TokenTheServerForgotIsDropped()
         {
             _app.AuthenticateViaIpp("alice", "secret");

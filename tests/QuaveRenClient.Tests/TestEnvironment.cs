@@ -33,16 +33,18 @@ namespace QuaveRen.Client.Tests
         /// <summary>
         /// Writes config.json and starts App with it; printers is the JSON array of printers.
         /// </summary>
-        public static App StartApp(int serverPort = 9, string loginMode = "KeyNumber", string printers = "[]")
+        public static App StartApp(int serverPort = 9, string loginMode = "KeyNumber", string printers = "[]",
+            string tokenStorage = "Memory", bool lprLogging = false)
         {
-            WriteConfig(WorkingDirectory, serverPort, 16515, loginMode, printers);
+            WriteConfig(WorkingDirectory, serverPort, 16515, loginMode, printers, tokenStorage, lprLogging);
             // Each start opens a new LPR server; the one before is closed so the ports stay free.
             App.Current.LprServer?.Stop();
             App.Current.Start(new FallbackAuthorizer());
             return App.Current;
         }
 
-        public static void WriteConfig(string directory, int serverPort, int lprPort, string loginMode = "KeyNumber", string printers = "[]")
+        public static void WriteConfig(string directory, int serverPort, int lprPort, string loginMode = "KeyNumber",
+            string printers = "[]", string tokenStorage = "Memory", bool lprLogging = false)
         {
             File.WriteAllText(Path.Combine(directory, "config.json"), @"{
   ""ServerIppUri"": ""http://127.0.0.1:" + serverPort + @""",
@@ -50,8 +52,8 @@ namespace QuaveRen.Client.Tests
   ""ProfileName"": ""default"",
   ""LoginMode"": """ + loginMode + @""",
   ""CardNumberMode"": ""SingleTemporary"",
-  ""LoginTokenStorageMode"": ""Memory"",
-  ""LprServerConfig"": { ""Port"": " + lprPort + @" },
+  ""LoginTokenStorageMode"": """ + tokenStorage + @""",
+  ""LprServerConfig"": { ""Port"": " + lprPort + @", ""IsLoggingEnabled"": " + (lprLogging ? "true" : "false") + @" },
   ""Printers"": " + printers + @"
 }");
         }
