@@ -134,15 +134,11 @@ namespace AppKit
 
 	public class NSStoryboardSegue : NSObject
 	{
-		public NSStoryboardSegue (string identifier, NSObject sourceController, NSObject destinationController)
+		public NSStoryboardSegue (NSObject destinationController)
 		{
-			Identifier = identifier;
-			SourceController = sourceController;
 			DestinationController = destinationController;
 		}
 
-		public string Identifier { get; }
-		public NSObject SourceController { get; }
 		public NSObject DestinationController { get; }
 	}
 

@@ -170,7 +170,7 @@ namespace AppKit
 				?? throw new InvalidOperationException ($"{source.GetType ().Name} has no segue with identifier '{identifier}'");
 			var destination = (NSViewController) CreateController (ById (element.Document, (string) segue.Attribute ("destination")));
 
-			source.PrepareForSegue (new NSStoryboardSegue (identifier, source, destination), sender);
+			source.PrepareForSegue (new NSStoryboardSegue (destination), sender);
 			destination.ViewDidLoad ();
 			destination.ViewWillAppear ();
 			Sheets.Add (destination);
