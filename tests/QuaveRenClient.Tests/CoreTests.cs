@@ -1,8 +1,10 @@
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using QuaveRen.Client.Core;
 using QuaveRen.Client.Core.Configuration.Models;
 using QuaveRen.Client.Core.Protocols.QuaveRenRest.Models;
+using QuaveRen.Client.Core.Runtime.Binary;
 using QuaveRen.Client.Core.Runtime.Printers;
 using QuaveRen.Client.Core.Runtime.Printers.Exceptions;
 using QuaveRen.Client.Localization;
@@ -91,6 +93,14 @@ namespace QuaveRen.Client.Tests
             Assert.Same(PrinterProtocol.ByTypeName(protocol), printer.Protocol);
             Assert.Equal(port, printer.Port);
             Assert.Equal(url.Split('/').Last(), printer.QueueName);
+        }
+
+        [Fact]
+        public void OptionalByteIsNullOnlyAtTheEndOfTheStream()
+        {
+            var stream = new BinaryStream(new MemoryStream(new byte[] { 0 }), Endianness.BigEndian);
+            Assert.Equal((byte)0, stream.ReadOptionalByte());
+            Assert.Null(stream.ReadOptionalByte());
         }
 
         [Theory]

@@ -71,6 +71,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
 
                 if (_listener == null)
                 {
+                    _state = State.Stopped;
                     throw new QuaveRenClientLprException("Could not start LPR-Server will not receive any print-jobs over LPR protocol!");
                 }
 

@@ -44,7 +44,7 @@ namespace QuaveRen.Client.Core.Runtime.Binary
         public byte? ReadOptionalByte()
         {
             int result = _stream.ReadByte();
-            if (result <= 0)
+            if (result < 0)
             {
                 return null;
             }

@@ -93,31 +93,36 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                 
                 // stream the zip to a temporary file
                 var tmpFile = new FileInfo(Path.GetTempFileName());
-                using (var driverStream = driverSource.GetPrinterDriverStream())
+                try
                 {
-                    using (var fileOutputStream = new FileStream(tmpFile.FullName, FileMode.Create, FileAccess.Write))
+                    using (var driverStream = driverSource.GetPrinterDriverStream())
                     {
-                        driverStream.CopyTo(fileOutputStream);
+                        using (var fileOutputStream = new FileStream(tmpFile.FullName, FileMode.Create, FileAccess.Write))
+                        {
+                            driverStream.CopyTo(fileOutputStream);
+                        }
                     }
-                }
-                Logger.Info("Moved printer driver file to: " + tmpFile.FullName);
+                    Logger.Info("Moved printer driver file to: " + tmpFile.FullName);
 
-                // check if successfully moved to target directory 
-                if (!tmpFile.Exists)
-                {
-                    throw new QuaveRenClientPrinterDriverException("Could not copy file to target directory...");
-                }
+                    // check if successfully moved to target directory 
+                    if (!tmpFile.Exists)
+                    {
+                        throw new QuaveRenClientPrinterDriverException("Could not copy file to target directory...");
+                    }
 
-                // unzip with overwrite (for privileged user) from temporary directory to target directory
-                authorization.RootExecute(
-                    "/usr/bin/unzip", 
-                    new []{"-o", tmpFile.FullName, "-d", "/Library"});
+                    // unzip with overwrite (for privileged user) from temporary directory to target directory
+                    authorization.RootExecute(
+                        "/usr/bin/unzip", 
+                        new []{"-o", tmpFile.FullName, "-d", "/Library"});
                 
-                // do not kill the commands.Execute due to signal 9
-                Thread.Sleep(5000);
-
-                // delete temp file
-                tmpFile.Delete();
+                    // do not kill the commands.Execute due to signal 9
+                    Thread.Sleep(5000);
+                }
+                finally
+                {
+                    // delete temp file
+                    tmpFile.Delete();
+                }
             }
             
             // check if driver-installation was successful

@@ -9,7 +9,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon.Messages.Command
     {
         protected LprCommandMessage(LprCommandMessageType type, LprContext context) : base(type)
         {
-            Contents = context.ReadLprString().Split();
+            Contents = context.ReadLprString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 
             if (Contents.Length == 0)
             {

@@ -30,7 +30,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         
         protected string ExecuteWithResult(string app, params string[] arguments)
         {
-            Process process = PrepareProcess(app, arguments);
+            using Process process = PrepareProcess(app, arguments);
             string result = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             return result;
@@ -38,7 +38,8 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         
         protected void ExecuteWihtoutResult(string app, params string[] arguments)
         {
-            Process process = PrepareProcess(app, arguments);
+            using Process process = PrepareProcess(app, arguments);
+            process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             if (process.ExitCode != 0)
             {

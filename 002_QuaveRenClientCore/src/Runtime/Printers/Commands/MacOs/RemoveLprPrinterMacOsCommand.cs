@@ -7,7 +7,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.MacOs
     public class RemoveLprPrinterMacOsCommand : RemoveLprPrinterCommand
     {
         private readonly Printer _printer;
-        private static Logger Logger = LoggerManager.For<AddLprPrinterMacOsCommand>();
+        private static Logger Logger = LoggerManager.For<RemoveLprPrinterMacOsCommand>();
 
         public RemoveLprPrinterMacOsCommand(Printer printer)
         {
