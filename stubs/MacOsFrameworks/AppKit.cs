@@ -124,12 +124,18 @@ namespace AppKit
 		{
 		}
 
-		/// <summary>Shows the segue's destination as a sheet (on the main thread).</summary>
+		/// <summary>Shows the segue's destination as a sheet; throws off the main thread, as AppKit's binding does.</summary>
 		public void PerformSegue (string identifier, NSObject sender)
-			=> InvokeOnMainThread (() => AppKitRuntime.PerformSegue (this, identifier, sender));
+		{
+			MainLoop.EnsureMainThread ();
+			AppKitRuntime.PerformSegue (this, identifier, sender);
+		}
 
 		public void DismissViewController (NSViewController viewController)
-			=> InvokeOnMainThread (() => AppKitRuntime.Dismiss (viewController));
+		{
+			MainLoop.EnsureMainThread ();
+			AppKitRuntime.Dismiss (viewController);
+		}
 	}
 
 	public class NSStoryboardSegue : NSObject

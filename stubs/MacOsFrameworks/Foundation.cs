@@ -154,6 +154,11 @@ namespace Foundation
 
 		internal static void SetMainThread () => _mainThread = Thread.CurrentThread;
 
+		internal static void EnsureMainThread ()
+		{
+			if (!IsMainThread) throw new InvalidOperationException ("AppKit called off the main thread");
+		}
+
 		/// <summary>Runs at once on the main thread, otherwise posts and waits until it ran.</summary>
 		internal static void Invoke (Action action)
 		{

@@ -31,6 +31,7 @@ namespace QuaveRen.Client.Tests
             var output = new List<string>();
             bool Shown(string text) { lock (output) return output.Any(l => l.Contains(text)); }
             string Log() { lock (output) return string.Join("\n", output); }
+            bool ShownAfter(string command, string text) { lock (output) { var at = output.LastIndexOf(command); return at >= 0 && output.Skip(at).Contains(text); } }
 
             using (var server = new QuaveRenServer(settings))
             using (var app = new Process { StartInfo = start })
@@ -47,7 +48,13 @@ namespace QuaveRen.Client.Tests
                     TestEnvironment.SendLpr(lprPort, LprServerTests.Job("e2e.ps", data, false));
                     Assert.True(WaitUntil(() => Shown("JobName=\"e2e.ps\" JobDescription=\"Queue: QuaveRen, State: Added\"")), "job not shown:\n" + Log());
 
+                    // An unknown card is refused, and the app asks for the card again.
                     app.StandardInput.WriteLine("click UploadClicked");
+                    app.StandardInput.WriteLine("type CardNumberView 7654321");
+                    app.StandardInput.WriteLine("click OkClicked");
+                    app.StandardInput.Flush();
+                    Assert.True(WaitUntil(() => ShownAfter("> click OkClicked", "[sheet] LoginViaCardNumberViewController")), "card not asked again:\n" + Log());
+
                     app.StandardInput.WriteLine("type CardNumberView 1234567");
                     app.StandardInput.WriteLine("click OkClicked");
                     app.StandardInput.Flush();

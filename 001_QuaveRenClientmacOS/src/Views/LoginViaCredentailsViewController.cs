@@ -14,6 +14,8 @@ namespace QuaveRen.Client.macOS.Views
 	{
 		public const string SegueName = "LoginViaCredentialsSegue";
 
+		private NSColor[] _colorsBeforeFlash;
+
 		public string UsernameValue
 		{
 			get => UsernameView?.StringValue;
@@ -88,7 +90,7 @@ namespace QuaveRen.Client.macOS.Views
 					// The dialog closes only after authentication succeeded.
 					InvokeOnMainThread(() => OnCredentialsLogin(username, password));
 				}
-				catch (Core.Exceptions.QuaveRenClientAuthenticationException)
+				catch (Exception)
 				{
 					Task.Run(async () =>
 					{
@@ -100,8 +102,11 @@ namespace QuaveRen.Client.macOS.Views
 
 						InvokeOnMainThread( () =>
 						{
-						 	usernameColorBefore = UsernameView.BackgroundColor;
-							passwordColorBefore = PasswordView.BackgroundColor;
+						 	// The colours from before the first flash, so a flash during a flash
+						 	// does not keep the warning.
+						 	_colorsBeforeFlash ??= new[] { UsernameView.BackgroundColor, PasswordView.BackgroundColor };
+						 	usernameColorBefore = _colorsBeforeFlash[0];
+							passwordColorBefore = _colorsBeforeFlash[1];
 
 						 	UsernameView.BackgroundColor = warning;
 							PasswordView.BackgroundColor = warning;

@@ -72,17 +72,23 @@ namespace QuaveRen.Client.macOS.Views
 			// Current window is loaded
 			MacOsViewLocalizer.LocalizeTitle (NoPrintJobsView);
 
-			// Subscribing on every appear adds another handler each time.
-			App.Current.PrintJobStorage.LocalJobsChanged += (sender, jobs)
-				=> SetPrintJobDependentProperties (jobs);
+			// Removed before adding, so a later appear keeps a single handler.
+			App.Current.PrintJobStorage.LocalJobsChanged -= PrintJobStorage_LocalJobsChanged;
+			App.Current.PrintJobStorage.LocalJobsChanged += PrintJobStorage_LocalJobsChanged;
 
 			// Asks for the current job list at once, so the view and badge are filled without
 			// waiting for a change.
 			App.Current.PrintJobStorage.NotifyAboutChangedPrintJobs ();
 
-			PrintJobDataSource.OnPrintJobDeleted += (sender, job)
-				=> App.Current.PrintJobStorage.DeletePrintJob (job.JobObject as Core.Data.Models.PrintJob);
+			PrintJobDataSource.OnPrintJobDeleted -= PrintJobDataSource_OnPrintJobDeleted;
+			PrintJobDataSource.OnPrintJobDeleted += PrintJobDataSource_OnPrintJobDeleted;
 		}
+
+		private void PrintJobStorage_LocalJobsChanged (object sender, List<Core.Data.Models.PrintJob> jobs)
+			=> SetPrintJobDependentProperties (jobs);
+
+		private void PrintJobDataSource_OnPrintJobDeleted (object sender, PrintJobViewModel job)
+			=> App.Current.PrintJobStorage.DeletePrintJob (job.JobObject as Core.Data.Models.PrintJob);
 
 		public void HandleUserAuthenticationForPrintJobs(List<Core.Data.Models.PrintJob> jobs)
 		{
@@ -165,12 +171,11 @@ namespace QuaveRen.Client.macOS.Views
 
 				_authenticationPending = false;
 
-				// A rejected login opens a new login dialog; this goes from the background thread
-				// into PerformSegue.
+				// A rejected login opens a new login dialog, on the main thread as AppKit needs.
 				if (sendResult == IppClientResult.IppAuthenticationRequired)
 				{
 					// IPP authentication resulted in unauthorized, or cached data does not work anymore
-					HandleUserAuthentication();
+					InvokeOnMainThread(HandleUserAuthentication);
 					return;
 				}
 		 	});
@@ -204,13 +209,14 @@ namespace QuaveRen.Client.macOS.Views
 				}
 				else
 				{
-				 	// Hide our app after 3 seconds
+				 	// Hide our app after 3 seconds, unless jobs came in meanwhile
 					Task.Run( async () =>
 					{
 					 	await Task.Delay(3000);
 
 						InvokeOnMainThread(() =>
 						{
+							if (PrintJobDataSource.Data.Count > 0) return;
 							app.Hide(this);
 							dock.BadgeLabel = null;
 							dock.ShowsApplicationBadge = false;

@@ -56,7 +56,7 @@ namespace QuaveRen.Client.macOS.Runtime.Authorization
             Logger.Info("Will evaluate if current user has right to access group: {0}", group);
             // id with no arguments prints the current user's identity, including group names, to
             // standard output.
-            var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
+            using var process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
             {
                 FileName = "id",
                 RedirectStandardOutput = true,
@@ -98,7 +98,7 @@ namespace QuaveRen.Client.macOS.Runtime.Authorization
 
             // The arguments are joined with single spaces into one command line, so an argument
             // that contains spaces arrives as several arguments.
-            var process = System.Diagnostics.Process.Start(app, string.Join(' ', arguments));
+            using var process = System.Diagnostics.Process.Start(app, string.Join(' ', arguments));
             
             process.WaitForExit();
 

@@ -78,12 +78,12 @@ namespace QuaveRen.Client.macOS.Views.Models
             // the cast yields null and the next line throws.
             var controller = collectionView.MakeItem("PrintJobItem", indexPath) as PrintJobItemController;
             controller.Job = Data[(int) indexPath.Item];
-            // Each handout adds one subscription and one list entry. Update can then remove
-            // exactly as many subscriptions as were added, even when a controller is reused and
-            // listed twice.
+            // A reused controller keeps one subscription and one list entry, so Update removes
+            // each subscription once.
+            controller.OnDeleted -= PrintJob_OnDeleted;
             controller.OnDeleted += PrintJob_OnDeleted;
             
-            _controllers.Add(controller);
+            if (!_controllers.Contains(controller)) _controllers.Add(controller);
 
             return controller;
         }
