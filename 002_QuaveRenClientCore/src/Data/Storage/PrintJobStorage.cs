@@ -134,7 +134,7 @@ namespace QuaveRen.Client.Core.Data.Storage
         {
             lock (_mutex)
             {
-                foreach (var job in FindAll().Where(j => j.State == state))
+                foreach (var job in GetAllJobs(state))
                 {
                     Delete(job);
                 }
