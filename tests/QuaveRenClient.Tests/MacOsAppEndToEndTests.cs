@@ -70,12 +70,12 @@ namespace QuaveRen.Client.Tests
             }
         }
 
-        /// <summary>tests/QuaveRenClient.Tests/bin/{Config}/net10.0 -> 001_QuaveRenClientmacOS/bin/{Config}/net10.0</summary>
+        /// <summary>tests/QuaveRenClient.Tests/bin/{Config}/net10.0 -> QuaveRenClientmacOS/bin/{Config}/net10.0</summary>
         private static string AppDll()
         {
             var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
             var repository = output.Parent.Parent.Parent.Parent.Parent.FullName;
-            return Path.Combine(repository, "001_QuaveRenClientmacOS", "bin", output.Parent.Name, output.Name, "QuaveRenClientmacOS.dll");
+            return Path.Combine(repository, "QuaveRenClientmacOS", "bin", output.Parent.Name, output.Name, "QuaveRenClientmacOS.dll");
         }
 
         private static bool WaitUntil(Func<bool> condition)
