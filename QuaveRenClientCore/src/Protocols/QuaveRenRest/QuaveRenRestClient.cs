@@ -11,11 +11,11 @@ namespace QuaveRen.Client.Core.Protocols.QuaveRenRest
     
     public class QuaveRenRestClient
     {
-        private readonly IQPilotHttpClient _client;
+        private readonly IQuaveRenHttpClient _client;
         private readonly Config _config;
         private readonly QuaveRenClientAuthContext _context = new QuaveRenClientAuthContext();
 
-        public QuaveRenRestClient(IQPilotHttpClient client, Config config)
+        public QuaveRenRestClient(IQuaveRenHttpClient client, Config config)
         {
             _client = client;
             _config = config;

@@ -7,7 +7,7 @@ using QuaveRen.Client.Core.Protocols.QuaveRenRest.Exceptions;
 
 namespace QuaveRen.Client.Core.Protocols.QuaveRenRest.Http
 {
-    public class QuaveRenHttpClient : IQPilotHttpClient, IDisposable
+    public class QuaveRenHttpClient : IQuaveRenHttpClient, IDisposable
     {
         private readonly HttpClient _client = Client.Core.Protocols.Http.HttpClientProvider.GetHttpClient();
 

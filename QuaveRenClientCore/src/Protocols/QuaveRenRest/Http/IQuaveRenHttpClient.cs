@@ -2,7 +2,7 @@ using QuaveRen.Client.Core.Protocols.QuaveRenRest.Authentication;
 
 namespace QuaveRen.Client.Core.Protocols.QuaveRenRest.Http
 {
-    public interface IQPilotHttpClient
+    public interface IQuaveRenHttpClient
     {
         /// <summary>
         /// Posts the payload as JSON and reads the answer's JSON as TResponse.
