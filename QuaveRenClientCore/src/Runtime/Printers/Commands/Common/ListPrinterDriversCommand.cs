@@ -17,7 +17,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
             {
                 return new ListPrinterDriverMacOsCommand();
             }
-            return new ListPrinterDriveFallbackCommand();
+            return new ListPrinterDriverFallbackCommand();
         }
     }
 }

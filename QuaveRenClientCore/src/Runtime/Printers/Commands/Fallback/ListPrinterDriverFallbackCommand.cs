@@ -6,9 +6,9 @@ using QuaveRen.Client.Core.Runtime.Printers.Exceptions;
 
 namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Fallback
 {
-    public class ListPrinterDriveFallbackCommand : ListPrinterDriversCommand
+    public class ListPrinterDriverFallbackCommand : ListPrinterDriversCommand
     {
-        private static readonly Logger Logger = LoggerManager.For<ListPrinterDriveFallbackCommand>();
+        private static readonly Logger Logger = LoggerManager.For<ListPrinterDriverFallbackCommand>();
 
         public override List<PrinterDriver> Execute(IAuthorization authorization)
         {
