@@ -42,10 +42,10 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
             _logger.EndContext("End of LPR command byte");
 
             _logger.BeginContext("Start of LPR command message");
-            var messageType = type.Builder.Invoke(this);
+            var message = type.Builder.Invoke(this);
             _logger.EndContext("End of LPR command message");
 
-            return messageType;
+            return message;
         }
 
         public LprReceiveMessage ReadLprReceiveMessage()
@@ -55,10 +55,10 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
             _logger.EndContext("End of LPR receive command byte");
 
             _logger.BeginContext("Start of LPR receive message");
-            var messageType = type.Builder.Invoke(this);
+            var message = type.Builder.Invoke(this);
             _logger.EndContext("End of LPR receive message");
 
-            return messageType;
+            return message;
         }
 
         public byte ReadLprByte()

@@ -21,12 +21,12 @@ namespace QuaveRen.Client.Core.Runtime.Binary
             while (pos < length)
             {
                 int remaining = length - pos;
-                int red = _stream.Read(bytes, pos, remaining);
-                if (red <= 0)
+                int read = _stream.Read(bytes, pos, remaining);
+                if (read <= 0)
                 {
                     throw new QuaveRenClientEndOfBinaryStreamException("End of stream detected");
                 }
-                pos += red;
+                pos += read;
             }
             return bytes;
         }

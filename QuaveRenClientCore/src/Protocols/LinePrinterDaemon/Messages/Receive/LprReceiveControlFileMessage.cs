@@ -28,7 +28,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon.Messages.Receive
         public string[] ControlFileContent { get; }
 
         public string Hostname => ControlFileContent.FirstOrDefault((c) => c.StartsWith("H"))?.Substring(1) ?? Environment.MachineName;
-        public string JobName => ControlFileContent.FirstOrDefault((c) => c.StartsWith("J"))?.Substring(1) ?? null;
+        public string JobName => ControlFileContent.FirstOrDefault((c) => c.StartsWith("J"))?.Substring(1);
         public string User => ControlFileContent.FirstOrDefault((c) => c.StartsWith("P"))?.Substring(1) ?? Environment.UserName;
     }
 }

@@ -32,35 +32,35 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.MacOs
                     }
 
                     var isDriverByProtocol = line.StartsWith("drv:///", StringComparison.InvariantCultureIgnoreCase);
-                    var arr = line.Split();
+                    var parts = line.Split();
 
                     var idx = 1;
-                    var temp = arr[0];
+                    var path = parts[0];
 
                     string filePath = null;
                     
                     // check if path to driver exists
                     if (isDriverByProtocol)
                     {
-                        filePath = temp;
+                        filePath = path;
                     }
                     else
                     {
                         // Paths may contain spaces, so tokens are joined until an existing file
                         // under "/" is found; if none is found, every token is used up.
-                        while (!File.Exists("/" + temp) && idx < arr.Length)
+                        while (!File.Exists("/" + path) && idx < parts.Length)
                         {
-                            temp = temp + " " + arr[idx++];
+                            path = path + " " + parts[idx++];
                         }
 
-                        filePath = "/" + temp;
+                        filePath = "/" + path;
                     }
 
                     // merge name of driver
-                    var name = idx < arr.Length ? arr[idx++] : temp;
-                    for (var i = idx; i < arr.Length; ++i)
+                    var name = idx < parts.Length ? parts[idx++] : path;
+                    for (var i = idx; i < parts.Length; ++i)
                     {
-                        name = name + " " + arr[i];
+                        name = name + " " + parts[i];
                     }
 
                     var trimmedName = name.Trim();
