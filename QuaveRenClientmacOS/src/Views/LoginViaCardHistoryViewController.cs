@@ -73,7 +73,7 @@ namespace QuaveRen.Client.macOS.Views
         {
 			// The value is read once because the field is cleared further down.
 			var cardNumberToAdd = NewCardNumberValue;
-            if (string.IsNullOrEmpty (NewCardNumberValue)) return;
+            if (string.IsNullOrEmpty (cardNumberToAdd)) return;
 
 			App.Current.CardNumberStorage.AddCardNumber (cardNumberToAdd);
 
