@@ -94,7 +94,7 @@ namespace QuaveRen.Client.Core
 
                 // add required printers for LPR port over lpr-api via the printer-manager
                 PrinterManager = new PrinterManager(authorizer,
-                    new EmbededDriverStreamSource(),
+                    new EmbeddedDriverStreamSource(),
                     new PackagedDriverStreamSource());
      
                 // May install drivers and queues with elevated rights; throws if required drivers

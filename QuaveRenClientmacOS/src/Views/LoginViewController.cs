@@ -10,7 +10,7 @@ namespace QuaveRen.Client.macOS.Views
 		public event EventHandler Cancel;
 		public event EventHandler<LoginModel> Login;
 
-		public NSViewController Presentor { get; set; }
+		public NSViewController Presenter { get; set; }
 
 		protected LoginViewController (IntPtr handle) : base (handle)
 		{
@@ -18,12 +18,12 @@ namespace QuaveRen.Client.macOS.Views
 
         protected void OnCancel ()
         {
-            // Listeners hear about it before the dialog closes; without Presentor the dialog stays
+            // Listeners hear about it before the dialog closes; without Presenter the dialog stays
             // open.
             Cancel?.Invoke (this, EventArgs.Empty);
 
 			// Close modal dialog
-			Presentor?.DismissViewController (this);
+			Presenter?.DismissViewController (this);
 		}
 
         protected void OnCredentialsLogin (string username, string password)
@@ -34,7 +34,7 @@ namespace QuaveRen.Client.macOS.Views
 			Login?.Invoke (this, LoginModel.ForCredentials (username, password));
 
 			// Close modal dialog
-			Presentor?.DismissViewController (this);
+			Presenter?.DismissViewController (this);
 		}
 
         protected void OnCardNumberLogin (string number)
@@ -43,7 +43,7 @@ namespace QuaveRen.Client.macOS.Views
 			Login?.Invoke (this, LoginModel.ForCardNumber (number));
 
 			// Close modal dialog
-			Presentor?.DismissViewController (this);
+			Presenter?.DismissViewController (this);
 		}
     }
 }

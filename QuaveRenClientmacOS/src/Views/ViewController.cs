@@ -159,7 +159,7 @@ namespace QuaveRen.Client.macOS.Views
 				_authenticationPending = false;
 			};
 
-			viewController.Presentor = this;
+			viewController.Presenter = this;
 		}
 
 		private void SendPrintjobs (LoginModel credentials)

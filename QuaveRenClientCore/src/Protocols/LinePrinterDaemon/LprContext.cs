@@ -11,7 +11,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
 {
     public class LprContext : IDisposable
     {
-        private static readonly byte LprLineSeperator = 0x0a;
+        private static readonly byte LprLineSeparator = 0x0a;
         private static readonly Encoding LprStringEncoding = Encoding.GetEncoding("ISO-8859-1");
 
         private readonly Stream _input;
@@ -23,7 +23,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
             return new LprContext(stream, stream, logger);
         }
 
-        public static LprContext BySeperatedStreams(Stream input, Stream output, ILprMessageLogger logger)
+        public static LprContext BySeparatedStreams(Stream input, Stream output, ILprMessageLogger logger)
         {
             return new LprContext(input, output, logger);
         }
@@ -87,7 +87,7 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
             while (index < lprBuffer.Length)
             {
                 var lprByte = ReadLprByte();
-                if (lprByte == LprLineSeperator)
+                if (lprByte == LprLineSeparator)
                 {
                     return LprStringEncoding.GetString(lprBuffer, 0, index);
                 }

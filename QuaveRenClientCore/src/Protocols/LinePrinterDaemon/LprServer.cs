@@ -133,13 +133,13 @@ namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon
                 {
                     var handlerThread = new Thread((o) =>
                     {
-                        var connecionSocket = o as Socket;
-                        var endpoint = connecionSocket.RemoteEndPoint.ToString();
+                        var connectionSocket = o as Socket;
+                        var endpoint = connectionSocket.RemoteEndPoint.ToString();
                         Logger.Info("New LPR connection with {0} established", endpoint);
                         try
                         {
                             using (var logger = GetLoggerByConfiguration())
-                            using (var networkStream = new NetworkStream(connecionSocket, true) { ReadTimeout = 3000 })
+                            using (var networkStream = new NetworkStream(connectionSocket, true) { ReadTimeout = 3000 })
                             using (var context = LprContext.BySingleStream(networkStream, logger))
                             using (var handler = new LprClient(context, _storage))
                             {

@@ -7,7 +7,7 @@ namespace QuaveRen.Client.Core.Runtime.Binary
         private static byte[] ToBytes<TIn>(Func<TIn, byte[]> converter, TIn value, Endianness endian)
         {
             byte[] result = converter(value);
-            if (endian.IsSystemEndianess)
+            if (endian.IsSystemEndianness)
             {
                 return result;
             }
@@ -19,7 +19,7 @@ namespace QuaveRen.Client.Core.Runtime.Binary
         {
             byte[] copy = new byte[value.Length];
             Array.Copy(value, 0, copy, 0, value.Length);
-            if (!endian.IsSystemEndianess)
+            if (!endian.IsSystemEndianness)
             {
                 Array.Reverse(copy);
             }

@@ -5,12 +5,12 @@ namespace QuaveRen.Client.Core.Runtime.Binary
     public class Endianness
     {
         public string Name { get; }
-        public bool IsSystemEndianess { get; }
+        public bool IsSystemEndianness { get; }
 
         private Endianness(string name, bool isSystem)
         {
             Name = name;
-            IsSystemEndianess = isSystem;
+            IsSystemEndianness = isSystem;
         }
         
         public static Endianness BigEndian { get; } = new Endianness("Big Endian", !BitConverter.IsLittleEndian);

@@ -30,12 +30,12 @@ namespace QuaveRen.Client.Core.Runtime.Printers
 
         public List<Printer> GetAllPrinters()
         {
-            return ListPrintersCommand.ForActivePlattform().Execute(null);
+            return ListPrintersCommand.ForActivePlatform().Execute(null);
         }
 
         public List<PrinterDriver> GetInstalledPrinterDrivers()
         {
-            return ListPrinterDriversCommand.ForActivePlattform().Execute(null);
+            return ListPrinterDriversCommand.ForActivePlatform().Execute(null);
         }
 
         private bool AreAllPrinterDriversPresent(IEnumerable<string> requiredDriverNames, IEnumerable<PrinterDriver> installedSystemDrivers)
@@ -173,7 +173,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                         Logger.Warning("Found printer with invalid configuration. Will try to remove printer: {0} now", installedPrinter);
                         // An existing queue with the same name must be removed before it is added
                         // again with the new port.
-                        RemoveLprPrinterCommand.ForActivePlattform(installedPrinter)
+                        RemoveLprPrinterCommand.ForActivePlatform(installedPrinter)
                             .Execute(authorization);
                     }
 
@@ -187,7 +187,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                                                                      requiredPrinter.Driver);
                     }
                     
-                    AddLprPrinterCommand.ForActivePlattform(requiredPrinter, findRequiredDriver)
+                    AddLprPrinterCommand.ForActivePlatform(requiredPrinter, findRequiredDriver)
                         .Execute(authorization);
                 }
             }

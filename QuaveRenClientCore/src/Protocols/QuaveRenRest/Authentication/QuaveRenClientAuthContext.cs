@@ -8,7 +8,7 @@ namespace QuaveRen.Client.Core.Protocols.QuaveRenRest.Authentication
     {
         public string ClientAuthToken { get; private set; }
 
-        private static readonly byte[] ClientSecrect = Convert.FromBase64String("UExBQ0VIT0xERVJfS0VZXw==");
+        private static readonly byte[] ClientSecret = Convert.FromBase64String("UExBQ0VIT0xERVJfS0VZXw==");
         
         public void SetTokenByEncryptedSessionCode(string base64RequestCode)
         {
@@ -36,7 +36,7 @@ namespace QuaveRen.Client.Core.Protocols.QuaveRenRest.Authentication
         {
             using (AesManaged aes = new AesManaged
             {
-                Key = ClientSecrect,
+                Key = ClientSecret,
                 Padding = PaddingMode.None,
                 Mode = CipherMode.ECB
             })

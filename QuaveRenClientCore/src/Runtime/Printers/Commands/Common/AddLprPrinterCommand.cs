@@ -10,7 +10,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         {
         }
         
-        public static AddLprPrinterCommand ForActivePlattform(Printer printer, PrinterDriver driver)
+        public static AddLprPrinterCommand ForActivePlatform(Printer printer, PrinterDriver driver)
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
             {

@@ -11,7 +11,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         {
         }
         
-        public static ListPrinterDriversCommand ForActivePlattform()
+        public static ListPrinterDriversCommand ForActivePlatform()
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
             {

@@ -11,7 +11,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         {
         }
 
-        public static ListPrintersCommand ForActivePlattform()
+        public static ListPrintersCommand ForActivePlatform()
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
             {

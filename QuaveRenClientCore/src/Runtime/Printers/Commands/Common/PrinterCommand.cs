@@ -36,7 +36,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
             return result;
         }
         
-        protected void ExecuteWihtoutResult(string app, params string[] arguments)
+        protected void ExecuteWithoutResult(string app, params string[] arguments)
         {
             using Process process = PrepareProcess(app, arguments);
             process.StandardOutput.ReadToEnd();

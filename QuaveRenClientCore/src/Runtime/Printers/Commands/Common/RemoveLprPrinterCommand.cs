@@ -10,7 +10,7 @@ namespace QuaveRen.Client.Core.Runtime.Printers.Commands.Common
         {
         }
         
-        public static RemoveLprPrinterCommand ForActivePlattform(Printer printer)
+        public static RemoveLprPrinterCommand ForActivePlatform(Printer printer)
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
             {

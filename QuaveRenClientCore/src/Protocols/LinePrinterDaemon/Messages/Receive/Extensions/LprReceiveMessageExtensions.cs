@@ -1,6 +1,6 @@
-namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon.Messages.Receive.Extentions
+namespace QuaveRen.Client.Core.Protocols.LinePrinterDaemon.Messages.Receive.Extensions
 {
-    public static class LprReceiveMessageExtentions
+    public static class LprReceiveMessageExtensions
     {
         public static TMessage FindMessageOfType<TMessage>(this LprReceiveMessage[] messages) where TMessage : LprReceiveMessage
         {

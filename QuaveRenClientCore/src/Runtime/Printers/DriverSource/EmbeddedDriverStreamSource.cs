@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace QuaveRen.Client.Core.Runtime.Printers.DriverSource
 {
-    public class EmbededDriverStreamSource : IPrinterDriverStreamSource
+    public class EmbeddedDriverStreamSource : IPrinterDriverStreamSource
     {
         public Stream GetPrinterDriverStream()
         {
