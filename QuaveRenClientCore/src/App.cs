@@ -154,8 +154,8 @@ namespace QuaveRen.Client.Core
             
             Logger.Info("Executing IPP authentication for user: {0}", username);
             // The login endpoint path is appended to the configured IPP base URI.
-            var printer = Configuration.ServerIppUri + "/api/client/get-login-token";
-            var loginRequest = new IppHttpAuthRequest(printer, username, password);
+            var loginUri = Configuration.ServerIppUri + "/api/client/get-login-token";
+            var loginRequest = new IppHttpAuthRequest(loginUri, username, password);
             var loginResponse = IppHttpClient.Authenticate(loginRequest);
             if (!loginResponse.IsValid)
             {

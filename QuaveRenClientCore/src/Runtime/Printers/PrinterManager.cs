@@ -45,8 +45,8 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                 Logger.Info("Searching for required driver: {0}", requiredDriverName);
                 
                 // Matching ignores case, and a null required name here throws.
-                var systemDriver = installedSystemDrivers.Any(d => d.Name.Equals(requiredDriverName, StringComparison.InvariantCultureIgnoreCase));
-                if (!systemDriver)
+                var isInstalled = installedSystemDrivers.Any(d => d.Name.Equals(requiredDriverName, StringComparison.InvariantCultureIgnoreCase));
+                if (!isInstalled)
                 {
                     Logger.Warning("Could not find printer driver with name: " + requiredDriverName);
                     return false;
@@ -178,16 +178,16 @@ namespace QuaveRen.Client.Core.Runtime.Printers
                     }
 
                     // find required driver for installation
-                    var findRequiredDriver = required.FirstOrDefault(d => d.Name.Equals(
+                    var requiredDriver = required.FirstOrDefault(d => d.Name.Equals(
                         requiredPrinter.Driver, 
                         StringComparison.InvariantCultureIgnoreCase));
-                    if (findRequiredDriver == null)
+                    if (requiredDriver == null)
                     {
                         throw new QuaveRenClientPrinterDriverException("Could not find printer driver with name: " +
                                                                      requiredPrinter.Driver);
                     }
                     
-                    AddLprPrinterCommand.ForActivePlatform(requiredPrinter, findRequiredDriver)
+                    AddLprPrinterCommand.ForActivePlatform(requiredPrinter, requiredDriver)
                         .Execute(authorization);
                 }
             }
