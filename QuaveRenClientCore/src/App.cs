@@ -111,11 +111,11 @@ namespace QuaveRen.Client.Core
                     Configuration.Update(config);
                 };
             }
-            catch (QuaveRenClientException e)
+            catch (QuaveRenClientException)
             {
                 // Rethrown unchanged so client exceptions are not wrapped twice by the generic
                 // handler below.
-                throw e;
+                throw;
             }
             catch (Exception e)
             {
